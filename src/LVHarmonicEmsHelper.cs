@@ -35,9 +35,9 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
             LVHarmonicModule moduleApp = LVHarmonic.GetApp().Module;
             LVHarmonicEmsModuleForm moduleForm = (LVHarmonicEmsModuleForm)((LVApp)LVHarmonic.GetApp()).MainForm;
             LVHarmonicSettings moduleSettings = (LVHarmonicSettings)LVHarmonic.GetApp().Module.Settings;
-            // Nature of AI9-AI16 comes from the settings form and decides which enums the saved
+            // Nature of AI9-AI16 comes from the module form and decides which enums the saved
             // values are read as.
-            int[] aiTypes = moduleApp.SettingsForm.AITypes;
+            int[] aiTypes = moduleForm.AITypes;
             int AI9_16Start = (int)LVHarmonicSettings.Input.AI9;
             // Position and size are applied as saved, with no check that they fall on a visible
             // screen.
@@ -52,7 +52,7 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                 if (harmonicDeserialize.Input >= (int)LVHarmonicSettings.Input.AI1 && harmonicDeserialize.Input <= (int)LVHarmonicSettings.Input.AI4)
                 {
                     moduleSettings[LVHarmonicSettings.Setting.ScaleType].Value = (LVHarmonicSettings.ScaleTypeE)harmonicDeserialize.ScaleType;
-                    if (harmonicDeserialize.ScaleType == (int)LVHarmonicSettings.ScaleTypeE.V)
+                    if (harmonicDeserialize.ScaleType == (int)LVHarmonicSettings.ScaleTypeE.V_AC)
                     {
                         moduleSettings[LVHarmonicSettings.Setting.ScaleSetting].Value = (LVHarmonicSettings.ScaleSettingV)harmonicDeserialize.ScaleSetting;
                     }
@@ -64,7 +64,7 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                 else if (harmonicDeserialize.Input >= (int)LVHarmonicSettings.Input.AI5 && harmonicDeserialize.Input <= (int)LVHarmonicSettings.Input.AI8)
                 {
                     moduleSettings[LVHarmonicSettings.Setting.ScaleType].Value = (LVHarmonicSettings.ScaleTypeI)harmonicDeserialize.ScaleType;
-                    if (harmonicDeserialize.ScaleType == (int)LVHarmonicSettings.ScaleTypeI.A)
+                    if (harmonicDeserialize.ScaleType == (int)LVHarmonicSettings.ScaleTypeI.A_AC)
                     {
                         moduleSettings[LVHarmonicSettings.Setting.ScaleSetting].Value = (LVHarmonicSettings.ScaleSettingA)harmonicDeserialize.ScaleSetting;
                     }
@@ -78,7 +78,7 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                     if (aiTypes[harmonicDeserialize.Input - AI9_16Start] == (int)LVHarmonicEmsModuleForm.AINATURE.VAC)
                     {
                         moduleSettings[LVHarmonicSettings.Setting.ScaleType].Value = (LVHarmonicSettings.ScaleTypeE)harmonicDeserialize.ScaleType;
-                        if (harmonicDeserialize.ScaleType == (int)LVHarmonicSettings.ScaleTypeE.V)
+                        if (harmonicDeserialize.ScaleType == (int)LVHarmonicSettings.ScaleTypeE.V_AC)
                         {
                             moduleSettings[LVHarmonicSettings.Setting.ScaleSetting].Value = (LVHarmonicSettings.ScaleSettingV_AI)harmonicDeserialize.ScaleSetting;
                         }
@@ -90,7 +90,7 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                     else if (aiTypes[harmonicDeserialize.Input - AI9_16Start] == (int)LVHarmonicEmsModuleForm.AINATURE.IAC)
                     {
                         moduleSettings[LVHarmonicSettings.Setting.ScaleType].Value = (LVHarmonicSettings.ScaleTypeI)harmonicDeserialize.ScaleType;
-                        if (harmonicDeserialize.ScaleType == (int)LVHarmonicSettings.ScaleTypeI.A)
+                        if (harmonicDeserialize.ScaleType == (int)LVHarmonicSettings.ScaleTypeI.A_AC)
                         {
                             moduleSettings[LVHarmonicSettings.Setting.ScaleSetting].Value = (LVHarmonicSettings.ScaleSettingA_AI)harmonicDeserialize.ScaleSetting;
                         }
@@ -102,11 +102,11 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                 }
 
                 moduleSettings[LVHarmonicSettings.Setting.Harmonics].Value = (LVHarmonicSettings.Harmonics)harmonicDeserialize.Harmonics;
-                moduleSettings[LVHarmonicSettings.Setting.FundFreqType].Value = (LVHarmonicSettings.FundFreqType)harmonicDeserialize.FundFreqType;
+                moduleSettings[LVHarmonicSettings.Setting.FundamentalFreqType].Value = (LVHarmonicSettings.FundamentalFreqType)harmonicDeserialize.FundFreqType;
                 // The saved frequency is applied only when the fundamental is not in AUTO mode.
-                if ((LVHarmonicSettings.FundFreqType)moduleSettings[LVHarmonicSettings.Setting.FundFreqType].Value != LVHarmonicSettings.FundFreqType.AUTO)
+                if ((LVHarmonicSettings.FundamentalFreqType)moduleSettings[LVHarmonicSettings.Setting.FundamentalFreqType].Value != LVHarmonicSettings.FundamentalFreqType.AUTO)
                 {
-                    moduleSettings[LVHarmonicSettings.Setting.FundFreqValue].Value = (float)harmonicDeserialize.FundFreqValue;
+                    moduleSettings[LVHarmonicSettings.Setting.FundamentalFreq].Value = (float)harmonicDeserialize.FundFreqValue;
                 }
                 moduleSettings[LVHarmonicSettings.Setting.Cursors].Value = (LVHarmonicSettings.Cursors)harmonicDeserialize.Cursors;
             }
@@ -126,8 +126,8 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
             harmonicSerialize.ScaleType = (int)moduleSettings[LVHarmonicSettings.Setting.ScaleType].Value;
             harmonicSerialize.ScaleSetting = (int)moduleSettings[LVHarmonicSettings.Setting.ScaleSetting].Value;
 
-            harmonicSerialize.FundFreqType = (int)moduleSettings[LVHarmonicSettings.Setting.FundFreqType].Value;
-            harmonicSerialize.FundFreqValue = (float)moduleSettings[LVHarmonicSettings.Setting.FundFreqValue].Value;
+            harmonicSerialize.FundFreqType = (int)moduleSettings[LVHarmonicSettings.Setting.FundamentalFreqType].Value;
+            harmonicSerialize.FundFreqValue = (float)moduleSettings[LVHarmonicSettings.Setting.FundamentalFreq].Value;
 
             harmonicSerialize.Harmonics = (int)moduleSettings[LVHarmonicSettings.Setting.Harmonics].Value;
 

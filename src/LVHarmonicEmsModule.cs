@@ -35,10 +35,10 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
             LVHarmonicEmsModule module;
             LVHarmonic harmonic;
 
-            // Connected mode. args[0] is the server URI, args[1] the parent window handle and
-            // args[2] the acquisition TCP port. args[4] is passed as a number to LVHarmonic, so
-            // five arguments are really needed.
-            if (args.Length >= 3)
+            // Connected mode. args[0] is the server URI, args[1] the parent window handle,
+            // args[2] the acquisition TCP port, args[3] the 9063 index and args[4] the number
+            // passed to LVHarmonic: five arguments.
+            if (args.Length >= 5)
             {
                 //Passage des Ports de l'Acq et de l'EMS par commande. Mode connecté
                 localPort = LVTcpBase.ParseURIPort(args[0]);

@@ -98,9 +98,9 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                         case LVHarmonicSettings.Input.AI2:
                         case LVHarmonicSettings.Input.AI3:
                         case LVHarmonicSettings.Input.AI4:
-                            // Scale type for AI1-AI4 is read as ScaleTypeE, V or percent.
+                            // Scale type for AI1-AI4 is read as ScaleTypeE, V_AC or percent.
                             LVHarmonicSettings.ScaleTypeE scaleTypeE = (LVHarmonicSettings.ScaleTypeE)((LVSetting)sender).Value;
-                            if (scaleTypeE == LVHarmonicSettings.ScaleTypeE.V)
+                            if (scaleTypeE == LVHarmonicSettings.ScaleTypeE.V_AC)
                             {
                                 LVThreadSafe.SetPropertyFromResKey(LevelsPanel, translationsType, new string[] { "LKEY_43" }, new string[] { "[ ", " ]" }, "LevelsUnitsText");
                             }
@@ -113,9 +113,9 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                         case LVHarmonicSettings.Input.AI6:
                         case LVHarmonicSettings.Input.AI7:
                         case LVHarmonicSettings.Input.AI8:
-                            // Scale type for AI5-AI8 is read as ScaleTypeI, A or percent.
+                            // Scale type for AI5-AI8 is read as ScaleTypeI, A_AC or percent.
                             LVHarmonicSettings.ScaleTypeI scaleTypeI = (LVHarmonicSettings.ScaleTypeI)((LVSetting)sender).Value;
-                            if (scaleTypeI == LVHarmonicSettings.ScaleTypeI.A)
+                            if (scaleTypeI == LVHarmonicSettings.ScaleTypeI.A_AC)
                             {
                                 LVThreadSafe.SetPropertyFromResKey(LevelsPanel, translationsType, new string[] { "LKEY_58" }, new string[] { "[ ", " ]" }, "LevelsUnitsText");
                             }
@@ -138,7 +138,7 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                             if (aiTypes[aiIndex] == (int)AINATURE.VAC)
                             {
                                 scaleTypeE = (LVHarmonicSettings.ScaleTypeE)((LVSetting)sender).Value;
-                                if (scaleTypeE == LVHarmonicSettings.ScaleTypeE.V)
+                                if (scaleTypeE == LVHarmonicSettings.ScaleTypeE.V_AC)
                                 {
                                     LVThreadSafe.SetPropertyFromResKey(LevelsPanel, translationsType, new string[] { "LKEY_43" }, new string[] { "[ ", " ]" }, "LevelsUnitsText");
                                 }
@@ -150,7 +150,7 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                             else if (aiTypes[aiIndex] == (int)AINATURE.IAC)
                             {
                                 scaleTypeI = (LVHarmonicSettings.ScaleTypeI)((LVSetting)sender).Value;
-                                if (scaleTypeI == LVHarmonicSettings.ScaleTypeI.A)
+                                if (scaleTypeI == LVHarmonicSettings.ScaleTypeI.A_AC)
                                 {
                                     LVThreadSafe.SetPropertyFromResKey(LevelsPanel, translationsType, new string[] { "LKEY_58" }, new string[] { "[ ", " ]" }, "LevelsUnitsText");
                                 }
