@@ -73,7 +73,9 @@ namespace LVHarmonicEms.Tests
             thread.Start();
             WaitFor(() => failure != null || (LVHarmonic.GetApp() != previous && LVHarmonic.GetApp().MainForm.IsHandleCreated));
             Assert.Null(failure);
-            OnUI(() => { });
+            // Mono may run a posted call in a message loop nested in the form's load: wait for one
+            // outside it.
+            WaitFor(() => OnUI(() => Form.Controls.Count > 0 && !new System.Diagnostics.StackTrace().ToString().Contains("OnLoad")));
         }
 
         public Instrument(params string[] args)
@@ -108,9 +110,13 @@ namespace LVHarmonicEms.Tests
             return string.Join(" ", Array.ConvertAll(values, v => v.ToString(System.Globalization.CultureInfo.InvariantCulture)));
         }
 
+        /// <summary>
+        /// Runs on the UI thread. Mono's Invoke may run on the calling thread while the handle is
+        /// being made, so the call is posted.
+        /// </summary>
         public void OnUI(Action action)
         {
-            Form.Invoke((MethodInvoker)delegate { action(); });
+            Form.EndInvoke(Form.BeginInvoke((MethodInvoker)delegate { action(); }));
         }
 
         public T OnUI<T>(Func<T> function)
