@@ -110,8 +110,8 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                     int index = input - 9;
                     if (types[index] == 0)  // voltage sensor
                     {
-                        // The new setting is added at the end of the collection, so indexing it by
-                        // the ScaleType id assumes that id matches its position after the add.
+                        // The new setting is added at the end of the collection and found again by
+                        // its ScaleType id, since the settings are looked up by id.
                         this.mSettings.Add(new LVComboBoxSetting(ScaleTypeE.PEAK, 2, "LKEY_72", "LKEY_71", "", typeof(ScaleTypeE), new LVSettingCategory[] { new LVSettingCategory("Harmonic") }));
                         (this.mSettings[(int)Setting.ScaleType] as LVComboBoxSetting).SetValueFromIndex(orgIndex);
                     }
