@@ -131,13 +131,9 @@ namespace LVHarmonicEms.Tests
         /// </summary>
         public void SetInGrid(LVCommonSettings.Setting id, object value)
         {
-            OnUI(() =>
-            {
-                PropertyGrid grid = FindGrid(Form);
-                System.ComponentModel.PropertyDescriptor row = System.ComponentModel.TypeDescriptor.GetProperties(grid.SelectedObject)[Settings[id].NameKey];
-                Assert.False(row.IsReadOnly);
-                row.SetValue(grid.SelectedObject, value);
-            });
+            System.ComponentModel.PropertyDescriptor row = GridRow(id);
+            Assert.False(row.IsReadOnly);
+            OnUI(() => row.SetValue(null, value));
         }
 
         public System.ComponentModel.PropertyDescriptor GridRow(LVCommonSettings.Setting id)

@@ -112,7 +112,6 @@ namespace RaltaLia.Instruments.LVHarmonic
         public void EnableAutoScale()
         {
             levelsPanel.AutoFullScale = true;
-            levelsPanel.UpdateScale();
         }
     }
 }

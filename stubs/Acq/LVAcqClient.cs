@@ -35,7 +35,7 @@ namespace RaltaLia.LVDacEms.Acq
         public void StopThread()
         {
             running = false;
-            if (thread.IsAlive && thread != Thread.CurrentThread)
+            if (thread.IsAlive)
                 thread.Join(2 * PollInterval);
         }
 
