@@ -71,7 +71,7 @@ namespace LVHarmonicEms.Tests
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
-            WaitFor(() => failure != null || (LVHarmonic.GetApp() != previous && LVHarmonic.GetApp().MainForm.IsHandleCreated));
+            WaitFor(() => failure != null || (LVHarmonic.GetApp() != previous && LVHarmonic.GetApp().MainForm != null && LVHarmonic.GetApp().MainForm.IsHandleCreated));
             Assert.Null(failure);
             // Mono may run a posted call in a message loop nested in the form's load: wait for one
             // outside it.
