@@ -22,7 +22,6 @@ namespace RaltaLia.Instruments.LVHarmonic
         protected LVHarmonicSettingsPanel settingsPanel;
 
         private readonly LVLevelsPanel levelsPanel = new LVLevelsPanel();
-        private int module9063Index;
 
         public LVHarmonicModuleForm(IntPtr hParent)
         {
@@ -52,7 +51,7 @@ namespace RaltaLia.Instruments.LVHarmonic
         protected virtual void Initialize()
         {
             InitSettingsPanel();
-            settingsPanel.module9063Index = module9063Index;
+            settingsPanel.module9063Index = ((LVHarmonicSettings)LVHarmonic.GetApp().Module.Settings).module9063Index;
             settingsPanel.Dock = DockStyle.Left;
             settingsPanel.Width = 320;
             levelsPanel.Dock = DockStyle.Fill;
@@ -93,7 +92,6 @@ namespace RaltaLia.Instruments.LVHarmonic
 
         public void SetModule9063Index(int index)
         {
-            module9063Index = index;
             ((LVHarmonicSettings)LVHarmonic.GetApp().Module.Settings).module9063Index = index;
             if (settingsPanel != null)
             {
