@@ -62,12 +62,12 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                 harmonic = new LVHarmonic(module, "tcp://localhost:" + 9165.ToString() + "/LVDacEmsAcq.rem", "", 0);
             }
             //Choix du Module 9063, mode mixte + Local
-            ((LVHarmonicEmsModuleForm)module.ModuleForm).SetModule9063Index(Convert.ToInt32(args[3]));
-            // args[3] is read in both modes, so local launch still needs at least four arguments,
-            // or IndexOutOfRangeException is thrown.
-            module.SetModule9063Index(Convert.ToInt32(args[3]));
+            // args[3] is read in both modes; a local launch without it takes the 9063 module 0.
+            int module9063Index = args.Length > 3 ? Convert.ToInt32(args[3]) : 0;
+            ((LVHarmonicEmsModuleForm)module.ModuleForm).SetModule9063Index(module9063Index);
+            module.SetModule9063Index(module9063Index);
             // Looks up the DAI controller of the same 9063 module index given on the command line.
-            LVEmsDaiController daiController = ((LVEmsDaiController)module.AcqFactory.GetMultiInstanceOf(typeof(IEmsDaiController), Convert.ToInt32(args[3])));
+            LVEmsDaiController daiController = ((LVEmsDaiController)module.AcqFactory.GetMultiInstanceOf(typeof(IEmsDaiController), module9063Index));
 
             if (daiController.GetConnectionMode() == ModuleConnectionMode.DAC)
             {

@@ -9,6 +9,7 @@ namespace LVHarmonicEms.Tests
         [Theory]
         [InlineData(ModuleConnectionMode.DAC, true, new string[] { Instrument.AcqUri, "0", "0", "0", "7" })]
         [InlineData(ModuleConnectionMode.Mixed, false, new string[] { "", "", "", "0" })]
+        [InlineData(ModuleConnectionMode.Mixed, false, new string[0])]
         public void StartsAndWritesTheDefaultSettings(ModuleConnectionMode mode, bool inTaskbar, string[] args)
         {
             using (Instrument instrument = new Instrument(new string[0], LVEmsGlobal.ACNetwork.ThreePhase208, mode, args))
