@@ -202,18 +202,18 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
 
                     if ((int)((LVSetting)sender).Value == (int)LVHarmonicSettings.FundamentalFreqType.AUTO)
                     {
-                        // In auto mode, the 380 V and 400 V three-phase networks get 60 Hz, and
-                        // every other network gets 50 Hz.
+                        // In auto mode, the 380 V and 400 V three-phase networks get 50 Hz, and
+                        // every other network gets 60 Hz.
                         if ((hiModule.GetACNetwork() == LVEmsGlobal.ACNetwork.ThreePhase380) ||
                             (hiModule.GetACNetwork() == LVEmsGlobal.ACNetwork.CEThreePhase400))
                         {
                             // The value is stored as a float literal because Write unboxes this
                             // setting as float.
-                            appSettings[LVHarmonicSettings.Setting.FundamentalFreq].Value = 60.0f;
+                            appSettings[LVHarmonicSettings.Setting.FundamentalFreq].Value = 50.0f;
                         }
                         else
                         {
-                            appSettings[LVHarmonicSettings.Setting.FundamentalFreq].Value = 50.0f;
+                            appSettings[LVHarmonicSettings.Setting.FundamentalFreq].Value = 60.0f;
                         }
                     }
 

@@ -55,7 +55,7 @@ namespace LVHarmonicEms.Tests
                 Assert.Equal(LVHarmonicSettings.ScaleTypeI.A_AC, instrument.Settings[Setting.ScaleType].Value);
                 Assert.Equal(LVHarmonicSettings.ScaleSettingA_AI._2, instrument.Settings[Setting.ScaleSetting].Value);
                 // In AUTO the saved 42 Hz is not applied: the network gives the frequency.
-                Assert.Equal(60f, instrument.Settings[Setting.FundamentalFreq].Value);
+                Assert.Equal(50f, instrument.Settings[Setting.FundamentalFreq].Value);
             }
         }
 

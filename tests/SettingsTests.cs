@@ -39,18 +39,18 @@ namespace LVHarmonicEms.Tests
                 instrument.SetInGrid(Setting.FundamentalFreq, 55.5f);
                 instrument.SetInGrid(Setting.FundamentalFreqType, LVHarmonicSettings.FundamentalFreqType.AUTO);
                 Assert.True(instrument.GridRow(Setting.FundamentalFreq).IsReadOnly);
-                Assert.Equal(60f, instrument.Settings[Setting.FundamentalFreq].Value);
+                Assert.Equal(50f, instrument.Settings[Setting.FundamentalFreq].Value);
 
                 Assert.Equal(string.Join(System.Environment.NewLine, "module 0: SetHarmonicInput(10)", "module 0: SetFundamentalFreqType(0)",
                     "module 0: SetFundamentalFreq(50)", "module 0: SetHarmonicInput(14)", "module 0: SetHarmonicInput(18)",
                     "module 0: SetFundamentalFreqType(1)", "module 0: SetFundamentalFreq(55.5)", "module 0: SetFundamentalFreqType(0)",
-                    "module 0: SetFundamentalFreq(60)", ""), Instrument.ServerOutput.ToString());
+                    "module 0: SetFundamentalFreq(50)", ""), Instrument.ServerOutput.ToString());
             }
         }
 
         [Theory]
-        [InlineData(LVEmsGlobal.ACNetwork.ThreePhase380, 60f)]
-        [InlineData(LVEmsGlobal.ACNetwork.ThreePhase208, 50f)]
+        [InlineData(LVEmsGlobal.ACNetwork.ThreePhase380, 50f)]
+        [InlineData(LVEmsGlobal.ACNetwork.ThreePhase208, 60f)]
         public void AutoFrequencyFollowsTheNetwork(LVEmsGlobal.ACNetwork network, float frequency)
         {
             using (Instrument instrument = new Instrument(new string[0], network, ModuleConnectionMode.DAC, Instrument.AcqUri, "0", "0", "0", "0"))
