@@ -87,8 +87,9 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
             int orgIndex = ((LVComboBoxSetting)this.mSettings[(int)Setting.ScaleType]).GetIndexFromValue(orgScaleTypeVal);
 
             // The setting is removed before the switch. For any input outside AI0 to AI7, or a
-            // sensor type other than 0 or 1, no ScaleType setting is added back.
-            this.mSettings.Remove(this.mSettings[(int)Setting.ScaleType] as LVComboBoxSetting);
+            // sensor type other than 0 or 1, the removed setting is added back after it.
+            LVComboBoxSetting orgScaleType = this.mSettings[(int)Setting.ScaleType] as LVComboBoxSetting;
+            this.mSettings.Remove(orgScaleType);
             int currMod = input;
        
             switch (currMod)
@@ -123,6 +124,10 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                     break;
              
             }
+            if (!this.mSettings.Contains((int)Setting.ScaleType))
+            {
+                this.mSettings.Add(orgScaleType);
+            }
 
         }
 
@@ -137,9 +142,10 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
 
             int orgIndex = ((LVComboBoxSetting)this.mSettings[(int)Setting.ScaleSetting]).GetIndexFromValue(orgScaleSettingVal);
 
-            // This is removed unconditionally. An unknown scaleType returns through the default
-            // case and leaves the collection without a ScaleSetting entry.
-            this.mSettings.Remove(this.mSettings[(int)Setting.ScaleSetting] as LVComboBoxSetting);
+            // This is removed unconditionally. An unknown input, sensor type or scaleType gets the
+            // removed setting back after the switch.
+            LVComboBoxSetting orgScaleSetting = this.mSettings[(int)Setting.ScaleSetting] as LVComboBoxSetting;
+            this.mSettings.Remove(orgScaleSetting);
             int currMod = input;
 
             switch (currMod)
@@ -159,17 +165,17 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                         switch (scaleType)
                         {
                             default:
-                                return;
+                                break;
                             case (int)ScaleTypeE.PEAK:
                             case (int)ScaleTypeE.RMS:
-                                // The selection is restored using scaleType as the index, not the
-                                // saved orgIndex.
+                                // The selection is restored from the saved orgIndex, kept within
+                                // the new combo.
                                 this.mSettings.Add(new LVComboBoxSetting(ScaleSettingPercent._10, 1, "LKEY_73", "LKEY_71", "", typeof(ScaleSettingPercent), new LVSettingCategory[] { new LVSettingCategory("Harmonic") }));
-                                (this.mSettings[(int)Setting.ScaleSetting] as LVComboBoxSetting).SetValueFromIndex(scaleType);
+                                (this.mSettings[(int)Setting.ScaleSetting] as LVComboBoxSetting).SetValueFromIndex(Math.Min(orgIndex, Enum.GetValues(typeof(ScaleSettingPercent)).Length - 1));
                                 break;
                             case (int)ScaleTypeE.V_AC:
                                 this.mSettings.Add(new LVComboBoxSetting(ScaleSettingV_AI._1, 1, "LKEY_73", "LKEY_71", "", typeof(ScaleSettingV_AI), new LVSettingCategory[] { new LVSettingCategory("Harmonic") }));
-                                (this.mSettings[(int)Setting.ScaleSetting] as LVComboBoxSetting).SetValueFromIndex(scaleType);
+                                (this.mSettings[(int)Setting.ScaleSetting] as LVComboBoxSetting).SetValueFromIndex(Math.Min(orgIndex, Enum.GetValues(typeof(ScaleSettingV_AI)).Length - 1));
                                 break;
 
                         }
@@ -181,15 +187,15 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                         switch (scaleType)
                         {
                             default:
-                                return;
+                                break;
                             case (int)ScaleTypeI.PEAK:
                             case (int)ScaleTypeI.RMS:
                                 this.mSettings.Add(new LVComboBoxSetting(ScaleSettingPercent._10, 1, "LKEY_73", "LKEY_71", "", typeof(ScaleSettingPercent), new LVSettingCategory[] { new LVSettingCategory("Harmonic") }));
-                                (this.mSettings[(int)Setting.ScaleSetting] as LVComboBoxSetting).SetValueFromIndex(scaleType);
+                                (this.mSettings[(int)Setting.ScaleSetting] as LVComboBoxSetting).SetValueFromIndex(Math.Min(orgIndex, Enum.GetValues(typeof(ScaleSettingPercent)).Length - 1));
                                 break;
                             case (int)ScaleTypeI.A_AC:
                                 this.mSettings.Add(new LVComboBoxSetting(ScaleSettingA_AI._1, 1, "LKEY_73", "LKEY_71", "", typeof(ScaleSettingA_AI), new LVSettingCategory[] { new LVSettingCategory("Harmonic") }));
-                                (this.mSettings[(int)Setting.ScaleSetting] as LVComboBoxSetting).SetValueFromIndex(scaleType);
+                                (this.mSettings[(int)Setting.ScaleSetting] as LVComboBoxSetting).SetValueFromIndex(Math.Min(orgIndex, Enum.GetValues(typeof(ScaleSettingA_AI)).Length - 1));
                                 break;
                         }
 
@@ -197,6 +203,10 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                     break;
              
                 
+            }
+            if (!this.mSettings.Contains((int)Setting.ScaleSetting))
+            {
+                this.mSettings.Add(orgScaleSetting);
             }
         }
         #endregion Methods

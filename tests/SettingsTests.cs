@@ -16,13 +16,13 @@ namespace LVHarmonicEms.Tests
             {
                 instrument.Form.AIChanged(new int[] { 0, 0, 0, 0, 0, 1, 0, 0 });
                 instrument.SetInGrid(Setting.ScaleType, LVHarmonicSettings.ScaleTypeE.RMS);
-                Assert.Equal(LVHarmonicSettings.ScaleSettingPercent._20, instrument.Settings[Setting.ScaleSetting].Value);
+                Assert.Equal(LVHarmonicSettings.ScaleSettingPercent._10, instrument.Settings[Setting.ScaleSetting].Value);
 
                 // AI5 has a current sensor: the scale type keeps its position in ScaleTypeI.
                 instrument.SetInGrid(Setting.Input, LVHarmonicSettings.Input.AI5);
                 Assert.Equal(LVHarmonicSettings.ScaleTypeI.RMS, instrument.Settings[Setting.ScaleType].Value);
                 instrument.SetInGrid(Setting.ScaleType, LVHarmonicSettings.ScaleTypeI.A_AC);
-                Assert.Equal(LVHarmonicSettings.ScaleSettingA_AI._5, instrument.Settings[Setting.ScaleSetting].Value);
+                Assert.Equal(LVHarmonicSettings.ScaleSettingA_AI._1, instrument.Settings[Setting.ScaleSetting].Value);
                 Assert.Equal("[ LKEY_58 ]", instrument.Form.LevelsPanel.LevelsUnitsText);
                 Assert.True(instrument.Form.LevelsPanel.AutoFullScale);
                 instrument.SetInGrid(Setting.ScaleSetting, LVHarmonicSettings.ScaleSettingA_AI._2);
