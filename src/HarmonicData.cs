@@ -53,10 +53,10 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                 // The four bytes go into the float in frame order, so the frame must use the
                 // machine's byte order (little-endian on Windows).
                 byte* ptr = (byte*)&outvalue;
-                *ptr = (byte)mData[index];
-                *(ptr + 1) = (byte)mData[index + 1];
-                *(ptr + 2) = (byte)mData[index + 2];
-                *(ptr + 3) = (byte)mData[index + 3];
+                *ptr = mData[index];
+                *(ptr + 1) = mData[index + 1];
+                *(ptr + 2) = mData[index + 2];
+                *(ptr + 3) = mData[index + 3];
                 // Only the first block is filled here; the second and third blocks are left at 0
                 // until ConvertToScaleType writes them.
                 retvalue.SetValue(outvalue, i);
@@ -86,9 +86,7 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                 case LVHarmonicSettings.Input.AI2:
                 case LVHarmonicSettings.Input.AI3:
                 case LVHarmonicSettings.Input.AI4:
-                    // The scale type is read but not used below; every branch computes the same
-                    // percentages.
-                    LVHarmonicSettings.ScaleTypeE scaleTypeE = (LVHarmonicSettings.ScaleTypeE)moduleSettings[LVCommonSettings.Setting.ScaleType].Value;
+                    // Every branch computes the same percentages, whatever the scale type.
                     {
                         //=> Les harmoniques
                         float dcValue = data[0];
@@ -137,7 +135,6 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                 case LVHarmonicSettings.Input.AI6:
                 case LVHarmonicSettings.Input.AI7:
                 case LVHarmonicSettings.Input.AI8:
-                    LVHarmonicSettings.ScaleTypeI scaleTypeI = (LVHarmonicSettings.ScaleTypeI)moduleSettings[LVCommonSettings.Setting.ScaleType].Value;
                     {
                         //=> Les harmoniques
                         float dcValue = data[0];
@@ -187,7 +184,6 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                     int[] aiTypes = ((LVHarmonicEmsModuleForm)module.ModuleForm).AITypes;
                     if (aiTypes[aiIndex] == (int)LVHarmonicEmsModuleForm.AINATURE.VAC)
                     {
-                        scaleTypeE = (LVHarmonicSettings.ScaleTypeE)moduleSettings[LVCommonSettings.Setting.ScaleType].Value;
                         {
                             //=> Les harmoniques
                             float dcValue = data[0];
@@ -223,7 +219,6 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                     }
                     else if (aiTypes[aiIndex] == (int)LVHarmonicEmsModuleForm.AINATURE.IAC)
                     {
-                        scaleTypeI = (LVHarmonicSettings.ScaleTypeI)moduleSettings[LVCommonSettings.Setting.ScaleType].Value;
                         {
                             //=> Les harmoniques
                             float dcValue = data[0];

@@ -26,14 +26,13 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
         {
             // Restoring may be called from a remoting thread. It then re-posts itself to the UI
             // thread and returns at once, before anything is applied.
-            if (((LVHarmonicModuleForm)(((LVApp)LVHarmonic.GetApp()).MainForm)).InvokeRequired)
+            if (LVHarmonic.GetApp().MainForm.InvokeRequired)
             {
-                ((LVHarmonicModuleForm)(((LVApp)LVHarmonic.GetApp()).MainForm)).BeginInvoke(
+                LVHarmonic.GetApp().MainForm.BeginInvoke(
                     (MethodInvoker_AssignValuesToSettings)AssignValuesToSettings, harmonicDeserialize);
                 return;
             }
-            LVHarmonicModule moduleApp = LVHarmonic.GetApp().Module;
-            LVHarmonicEmsModuleForm moduleForm = (LVHarmonicEmsModuleForm)((LVApp)LVHarmonic.GetApp()).MainForm;
+            LVHarmonicEmsModuleForm moduleForm = (LVHarmonicEmsModuleForm)LVHarmonic.GetApp().MainForm;
             LVHarmonicSettings moduleSettings = (LVHarmonicSettings)LVHarmonic.GetApp().Module.Settings;
             // Nature of AI9-AI16 comes from the module form and decides which enums the saved
             // values are read as.
@@ -106,7 +105,7 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                 // The saved frequency is applied only when the fundamental is not in AUTO mode.
                 if ((LVHarmonicSettings.FundamentalFreqType)moduleSettings[LVHarmonicSettings.Setting.FundamentalFreqType].Value != LVHarmonicSettings.FundamentalFreqType.AUTO)
                 {
-                    moduleSettings[LVHarmonicSettings.Setting.FundamentalFreq].Value = (float)harmonicDeserialize.FundFreqValue;
+                    moduleSettings[LVHarmonicSettings.Setting.FundamentalFreq].Value = harmonicDeserialize.FundFreqValue;
                 }
                 moduleSettings[LVHarmonicSettings.Setting.Cursors].Value = (LVHarmonicSettings.Cursors)harmonicDeserialize.Cursors;
             }
@@ -119,7 +118,7 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
         public void AssignSettingsToValues(ref LVHarmonicEmsSerializable harmonicSerialize)
         {
             LVHarmonicSettings moduleSettings = (LVHarmonicSettings)LVHarmonic.GetApp().Module.Settings;
-            LVHarmonicEmsModuleForm moduleForm = (LVHarmonicEmsModuleForm)((LVApp)LVHarmonic.GetApp()).MainForm;
+            LVHarmonicEmsModuleForm moduleForm = (LVHarmonicEmsModuleForm)LVHarmonic.GetApp().MainForm;
 
             harmonicSerialize.Input = (int)moduleSettings[LVHarmonicSettings.Setting.Input].Value;
 

@@ -59,7 +59,7 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                 module.Initialize();
                 // Local mode uses fixed ports: 9195 for the module factory and 9165 for the
                 // acquisition URI.
-                harmonic = new LVHarmonic(module, "tcp://localhost:" + 9165.ToString() + "/LVDacEmsAcq.rem", "", 0);
+                harmonic = new LVHarmonic(module, "tcp://localhost:" + 9165 + "/LVDacEmsAcq.rem", "", 0);
             }
             //Choix du Module 9063, mode mixte + Local
             // args[3] is read in both modes; a local launch without it takes the 9063 module 0.
@@ -118,12 +118,12 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
 
         public override void GetSettings(ref LVHarmonicEmsSerializable harmonicSerialize)
         {
-            LVHarmonicEmsHelper helper = new LVHarmonicEmsHelper(ref harmonicSerialize);
+            new LVHarmonicEmsHelper(ref harmonicSerialize);
         }
 
         public override void SetSettings(LVHarmonicEmsSerializable harmonicDeserialize)
         {
-            LVHarmonicEmsHelper helper = new LVHarmonicEmsHelper(harmonicDeserialize);
+            new LVHarmonicEmsHelper(harmonicDeserialize);
         }
 
         #region New Methods
@@ -172,9 +172,8 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
         protected IAcqDataProvider InitializeData()
         {
             LVHarmonic moduleApp = (LVHarmonic)LVApp.GetApp(typeof(LVHarmonic));
-            LVBasicAcqDataProvider data = null;
             IFactory fctCalibFactory = moduleApp.AcqFactory;
-            data = (LVBasicAcqDataProvider)fctCalibFactory.CreateMultiInstance(typeof(LVBasicAcqDataProvider), module9063Index, null);
+            LVBasicAcqDataProvider data = (LVBasicAcqDataProvider)fctCalibFactory.CreateMultiInstance(typeof(LVBasicAcqDataProvider), module9063Index, null);
             data.InitDataReception(typeof(HarmonicData), module9063Index, 1);
             return data;
         }

@@ -90,9 +90,7 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
             // sensor type other than 0 or 1, the removed setting is added back after it.
             LVComboBoxSetting orgScaleType = this.mSettings[(int)Setting.ScaleType] as LVComboBoxSetting;
             this.mSettings.Remove(orgScaleType);
-            int currMod = input;
-       
-            switch (currMod)
+            switch (input)
             {
 
                 case (int)LVHarmonicSettings.Input.AI0:
@@ -146,9 +144,7 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
             // removed setting back after the switch.
             LVComboBoxSetting orgScaleSetting = this.mSettings[(int)Setting.ScaleSetting] as LVComboBoxSetting;
             this.mSettings.Remove(orgScaleSetting);
-            int currMod = input;
-
-            switch (currMod)
+            switch (input)
             {
 
                 case (int)LVHarmonicSettings.Input.AI0:
@@ -212,9 +208,4 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
         #endregion Methods
 
     }
-
-    internal class NAMESPACE
-    {
-    }
-    
 }

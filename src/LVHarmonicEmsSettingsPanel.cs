@@ -119,12 +119,12 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
         protected override void OnSettingsChanged(object sender, EventArgs args)
         {
             // Get Active Module data
-            LVHarmonicModule appModule = LVHarmonic.GetApp().Module as LVHarmonicModule;
+            LVHarmonicModule appModule = LVHarmonic.GetApp().Module;
             IFactory af = appModule.AcqFactory;
             IEmsDaiController hiModule = af.GetMultiInstanceOf(typeof(IEmsDaiController), module9063Index) as IEmsDaiController;
             // The input is read before the switch, so every branch below sees the input value that
             // is current at the time of this event.
-            LVHarmonicSettings.Input tInput = (LVHarmonicSettings.Input)((LVHarmonicSettings)appModule.Settings)[LVHarmonicSettings.Setting.Input].Value;
+            LVHarmonicSettings.Input tInput = (LVHarmonicSettings.Input)appModule.Settings[LVHarmonicSettings.Setting.Input].Value;
             LVHarmonicEmsSettings appSettings = appModule.Settings as LVHarmonicEmsSettings;
             switch ((LVHarmonicSettings.Setting)((LVSetting)sender).Id)
             {
