@@ -104,19 +104,19 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
 
 
 
-                    // The slot in types is the input value minus 9. This assumes the numeric value
-                    // of AI0 is 9, so AI0 reads types[0] and AI7 reads types[7].
-                    int index = input - 9;
+                    // The slot in types is the input's offset from AI0, so AI0 reads types[0] and
+                    // AI7 reads types[7].
+                    int index = input - (int)LVHarmonicSettings.Input.AI0;
                     if (types[index] == 0)  // voltage sensor
                     {
                         // The new setting is added at the end of the collection and found again by
                         // its ScaleType id, since the settings are looked up by id.
-                        this.mSettings.Add(new LVComboBoxSetting(ScaleTypeE.PEAK, 2, "LKEY_72", "LKEY_71", "", typeof(ScaleTypeE), new LVSettingCategory[] { new LVSettingCategory("Harmonic") }));
+                        this.mSettings.Add(new LVComboBoxSetting(ScaleTypeE.PEAK, (int)Setting.ScaleType, "LKEY_72", "LKEY_71", "", typeof(ScaleTypeE), new LVSettingCategory[] { new LVSettingCategory("Harmonic") }));
                         (this.mSettings[(int)Setting.ScaleType] as LVComboBoxSetting).SetValueFromIndex(orgIndex);
                     }
                     else if (types[index] == 1)  // current sensor
                     {
-                        this.mSettings.Add(new LVComboBoxSetting(ScaleTypeI.PEAK, 2, "LKEY_72", "LKEY_71", "", typeof(ScaleTypeI), new LVSettingCategory[] { new LVSettingCategory("Harmonic") }));
+                        this.mSettings.Add(new LVComboBoxSetting(ScaleTypeI.PEAK, (int)Setting.ScaleType, "LKEY_72", "LKEY_71", "", typeof(ScaleTypeI), new LVSettingCategory[] { new LVSettingCategory("Harmonic") }));
                         (this.mSettings[(int)LVHarmonicSettings.Setting.ScaleType] as LVComboBoxSetting).SetValueFromIndex(orgIndex);
                     }
                     break;
@@ -155,7 +155,7 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                 case (int)LVHarmonicSettings.Input.AI5:
                 case (int)LVHarmonicSettings.Input.AI6:
                 case (int)LVHarmonicSettings.Input.AI7:
-                    int index = input - 9;
+                    int index = input - (int)LVHarmonicSettings.Input.AI0;
                     if (types[index] == 0)       // voltage sensor
                     {
                         switch (scaleType)
@@ -166,11 +166,11 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                             case (int)ScaleTypeE.RMS:
                                 // The selection is restored from the saved orgIndex, kept within
                                 // the new combo.
-                                this.mSettings.Add(new LVComboBoxSetting(ScaleSettingPercent._10, 1, "LKEY_73", "LKEY_71", "", typeof(ScaleSettingPercent), new LVSettingCategory[] { new LVSettingCategory("Harmonic") }));
+                                this.mSettings.Add(new LVComboBoxSetting(ScaleSettingPercent._10, (int)Setting.ScaleSetting, "LKEY_73", "LKEY_71", "", typeof(ScaleSettingPercent), new LVSettingCategory[] { new LVSettingCategory("Harmonic") }));
                                 (this.mSettings[(int)Setting.ScaleSetting] as LVComboBoxSetting).SetValueFromIndex(Math.Min(orgIndex, Enum.GetValues(typeof(ScaleSettingPercent)).Length - 1));
                                 break;
                             case (int)ScaleTypeE.V_AC:
-                                this.mSettings.Add(new LVComboBoxSetting(ScaleSettingV_AI._1, 1, "LKEY_73", "LKEY_71", "", typeof(ScaleSettingV_AI), new LVSettingCategory[] { new LVSettingCategory("Harmonic") }));
+                                this.mSettings.Add(new LVComboBoxSetting(ScaleSettingV_AI._1, (int)Setting.ScaleSetting, "LKEY_73", "LKEY_71", "", typeof(ScaleSettingV_AI), new LVSettingCategory[] { new LVSettingCategory("Harmonic") }));
                                 (this.mSettings[(int)Setting.ScaleSetting] as LVComboBoxSetting).SetValueFromIndex(Math.Min(orgIndex, Enum.GetValues(typeof(ScaleSettingV_AI)).Length - 1));
                                 break;
 
@@ -186,11 +186,11 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                                 break;
                             case (int)ScaleTypeI.PEAK:
                             case (int)ScaleTypeI.RMS:
-                                this.mSettings.Add(new LVComboBoxSetting(ScaleSettingPercent._10, 1, "LKEY_73", "LKEY_71", "", typeof(ScaleSettingPercent), new LVSettingCategory[] { new LVSettingCategory("Harmonic") }));
+                                this.mSettings.Add(new LVComboBoxSetting(ScaleSettingPercent._10, (int)Setting.ScaleSetting, "LKEY_73", "LKEY_71", "", typeof(ScaleSettingPercent), new LVSettingCategory[] { new LVSettingCategory("Harmonic") }));
                                 (this.mSettings[(int)Setting.ScaleSetting] as LVComboBoxSetting).SetValueFromIndex(Math.Min(orgIndex, Enum.GetValues(typeof(ScaleSettingPercent)).Length - 1));
                                 break;
                             case (int)ScaleTypeI.A_AC:
-                                this.mSettings.Add(new LVComboBoxSetting(ScaleSettingA_AI._1, 1, "LKEY_73", "LKEY_71", "", typeof(ScaleSettingA_AI), new LVSettingCategory[] { new LVSettingCategory("Harmonic") }));
+                                this.mSettings.Add(new LVComboBoxSetting(ScaleSettingA_AI._1, (int)Setting.ScaleSetting, "LKEY_73", "LKEY_71", "", typeof(ScaleSettingA_AI), new LVSettingCategory[] { new LVSettingCategory("Harmonic") }));
                                 (this.mSettings[(int)Setting.ScaleSetting] as LVComboBoxSetting).SetValueFromIndex(Math.Min(orgIndex, Enum.GetValues(typeof(ScaleSettingA_AI)).Length - 1));
                                 break;
                         }

@@ -81,7 +81,7 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                 (int)appSettings[LVHarmonicSettings.Setting.Input].Value <= (int)LVHarmonicSettings.Input.AI7)
             {
 
-                int calcIndex = (int)appSettings[LVHarmonicSettings.Setting.Input].Value - 9;
+                int calcIndex = (int)appSettings[LVHarmonicSettings.Setting.Input].Value - (int)LVHarmonicSettings.Input.AI0;
                 if ((aiTypes[calcIndex] == 0) || (aiTypes[calcIndex] == 1))
                 {
                     this.ResetScaleType((int)appSettings[LVHarmonicSettings.Setting.Input].Value, this.aiTypes);
@@ -141,7 +141,7 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                         case (LVHarmonicSettings.Input.AI6):
                         case (LVHarmonicSettings.Input.AI7):
 
-                            int calcIndex = (int)tInput - 9;
+                            int calcIndex = (int)tInput - (int)LVHarmonicSettings.Input.AI0;
                             if ((aiTypes[calcIndex] == 0) || (aiTypes[calcIndex] == 1))
                             {
                                 this.ResetScaleType((int)appSettings[LVHarmonicSettings.Setting.Input].Value, this.aiTypes);
@@ -248,8 +248,8 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
 
             LVHarmonicSettings.Input calcInput = (LVHarmonicSettings.Input)appSettings[LVHarmonicSettings.Setting.Input].Value;
             // The index is taken from the stored input, not the input argument, and it uses the
-            // same offset of 9 as the settings class.
-            int calcIndex = (int)calcInput - 9;
+            // same offset from AI0 as the settings class.
+            int calcIndex = (int)calcInput - (int)LVHarmonicSettings.Input.AI0;
             if (types[calcIndex] == 0)
             {
 
