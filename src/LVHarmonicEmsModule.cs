@@ -171,9 +171,9 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
         /// </summary>
         protected IAcqDataProvider InitializeData()
         {
-            LVHarmonic moduleApp = (LVHarmonic)LVApp.GetApp(typeof(LVHarmonic));
-            IFactory fctCalibFactory = moduleApp.AcqFactory;
-            LVBasicAcqDataProvider data = (LVBasicAcqDataProvider)fctCalibFactory.CreateMultiInstance(typeof(LVBasicAcqDataProvider), module9063Index, null);
+            LVHarmonic harmonic = (LVHarmonic)LVApp.GetApp(typeof(LVHarmonic));
+            IFactory acqFactory = harmonic.AcqFactory;
+            LVBasicAcqDataProvider data = (LVBasicAcqDataProvider)acqFactory.CreateMultiInstance(typeof(LVBasicAcqDataProvider), module9063Index, null);
             data.InitDataReception(typeof(HarmonicData), module9063Index, 1);
             return data;
         }

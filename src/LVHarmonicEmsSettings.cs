@@ -29,8 +29,8 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
             LVModule appModule = LVHarmonic.GetApp().Module;
             // The controller is fetched by the shared module index on every write, so each write
             // goes to the same controller instance.
-            IFactory af = appModule.AcqFactory;
-            IEmsDaiController module = af.GetMultiInstanceOf(typeof(IEmsDaiController), module9063Index) as IEmsDaiController;
+            IFactory acqFactory = appModule.AcqFactory;
+            IEmsDaiController daiController = acqFactory.GetMultiInstanceOf(typeof(IEmsDaiController), module9063Index) as IEmsDaiController;
             try
             {
 
@@ -39,13 +39,13 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                 switch ((Setting)setting.Id)
                 {
                     case Setting.Input:
-                        module.SetHarmonicInput((int)setting.Value);
+                        daiController.SetHarmonicInput((int)setting.Value);
                         break;
                     case Setting.FundamentalFreqType:
-                        module.SetFundamentalFreqType((int)setting.Value);
+                        daiController.SetFundamentalFreqType((int)setting.Value);
                         break;
                     case Setting.FundamentalFreq:
-                        module.SetFundamentalFreq((float)setting.Value);
+                        daiController.SetFundamentalFreq((float)setting.Value);
                         break;
                 }
             }
@@ -63,14 +63,14 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
         public override void Write()
         {
             LVModule appModule = LVHarmonic.GetApp().Module;
-            IFactory af = appModule.AcqFactory;
-            IEmsDaiController module = af.GetMultiInstanceOf(typeof(IEmsDaiController), module9063Index) as IEmsDaiController;
+            IFactory acqFactory = appModule.AcqFactory;
+            IEmsDaiController daiController = acqFactory.GetMultiInstanceOf(typeof(IEmsDaiController), module9063Index) as IEmsDaiController;
 
-            module.SetHarmonicInput((int)appModule.Settings[(int)Setting.Input].Value);
-            module.SetFundamentalFreqType((int)appModule.Settings[(int)Setting.FundamentalFreqType].Value);
+            daiController.SetHarmonicInput((int)appModule.Settings[(int)Setting.Input].Value);
+            daiController.SetFundamentalFreqType((int)appModule.Settings[(int)Setting.FundamentalFreqType].Value);
             // The value is unboxed as float, so the stored setting value must be a boxed float,
             // such as 50.0f, and not a double.
-            module.SetFundamentalFreq((float)appModule.Settings[(int)Setting.FundamentalFreq].Value);
+            daiController.SetFundamentalFreq((float)appModule.Settings[(int)Setting.FundamentalFreq].Value);
 
         }
 

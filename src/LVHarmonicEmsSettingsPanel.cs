@@ -81,8 +81,8 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                 (int)appSettings[LVHarmonicSettings.Setting.Input].Value <= (int)LVHarmonicSettings.Input.AI7)
             {
 
-                int calcIndex = (int)appSettings[LVHarmonicSettings.Setting.Input].Value - (int)LVHarmonicSettings.Input.AI0;
-                if ((aiTypes[calcIndex] == 0) || (aiTypes[calcIndex] == 1))
+                int aiIndex = (int)appSettings[LVHarmonicSettings.Setting.Input].Value - (int)LVHarmonicSettings.Input.AI0;
+                if ((aiTypes[aiIndex] == 0) || (aiTypes[aiIndex] == 1))
                 {
                     this.ResetScaleType((int)appSettings[LVHarmonicSettings.Setting.Input].Value, this.aiTypes);
                 }
@@ -120,17 +120,17 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
         {
             // Get Active Module data
             LVHarmonicModule appModule = LVHarmonic.GetApp().Module;
-            IFactory af = appModule.AcqFactory;
-            IEmsDaiController hiModule = af.GetMultiInstanceOf(typeof(IEmsDaiController), module9063Index) as IEmsDaiController;
+            IFactory acqFactory = appModule.AcqFactory;
+            IEmsDaiController daiController = acqFactory.GetMultiInstanceOf(typeof(IEmsDaiController), module9063Index) as IEmsDaiController;
             // The input is read before the switch, so every branch below sees the input value that
             // is current at the time of this event.
-            LVHarmonicSettings.Input tInput = (LVHarmonicSettings.Input)appModule.Settings[LVHarmonicSettings.Setting.Input].Value;
+            LVHarmonicSettings.Input input = (LVHarmonicSettings.Input)appModule.Settings[LVHarmonicSettings.Setting.Input].Value;
             LVHarmonicEmsSettings appSettings = appModule.Settings as LVHarmonicEmsSettings;
             switch ((LVHarmonicSettings.Setting)((LVSetting)sender).Id)
             {
 
                 case LVHarmonicSettings.Setting.Input:
-                    switch (tInput)
+                    switch (input)
                     {
                         case (LVHarmonicSettings.Input.AI0):
                         case (LVHarmonicSettings.Input.AI1):
@@ -141,8 +141,8 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                         case (LVHarmonicSettings.Input.AI6):
                         case (LVHarmonicSettings.Input.AI7):
 
-                            int calcIndex = (int)tInput - (int)LVHarmonicSettings.Input.AI0;
-                            if ((aiTypes[calcIndex] == 0) || (aiTypes[calcIndex] == 1))
+                            int aiIndex = (int)input - (int)LVHarmonicSettings.Input.AI0;
+                            if ((aiTypes[aiIndex] == 0) || (aiTypes[aiIndex] == 1))
                             {
                                 this.ResetScaleType((int)appSettings[LVHarmonicSettings.Setting.Input].Value, this.aiTypes);
                                 // The input is recorded as accepted only after the scale type has
@@ -170,7 +170,7 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
 
                 case LVHarmonicSettings.Setting.ScaleType:
                     {
-                        switch (tInput)
+                        switch (input)
                         {
                             case (LVHarmonicSettings.Input.AI0):
                             case (LVHarmonicSettings.Input.AI1):
@@ -204,8 +204,8 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                     {
                         // In auto mode, the 380 V and 400 V three-phase networks get 50 Hz, and
                         // every other network gets 60 Hz.
-                        if ((hiModule.GetACNetwork() == LVEmsGlobal.ACNetwork.ThreePhase380) ||
-                            (hiModule.GetACNetwork() == LVEmsGlobal.ACNetwork.CEThreePhase400))
+                        if ((daiController.GetACNetwork() == LVEmsGlobal.ACNetwork.ThreePhase380) ||
+                            (daiController.GetACNetwork() == LVEmsGlobal.ACNetwork.CEThreePhase400))
                         {
                             // The value is stored as a float literal because Write unboxes this
                             // setting as float.
@@ -246,11 +246,11 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
             // the newly added combo.
             this.RecreateSettingsModulePanel();
 
-            LVHarmonicSettings.Input calcInput = (LVHarmonicSettings.Input)appSettings[LVHarmonicSettings.Setting.Input].Value;
+            LVHarmonicSettings.Input currentInput = (LVHarmonicSettings.Input)appSettings[LVHarmonicSettings.Setting.Input].Value;
             // The index is taken from the stored input, not the input argument, and it uses the
             // same offset from AI0 as the settings class.
-            int calcIndex = (int)calcInput - (int)LVHarmonicSettings.Input.AI0;
-            if (types[calcIndex] == 0)
+            int aiIndex = (int)currentInput - (int)LVHarmonicSettings.Input.AI0;
+            if (types[aiIndex] == 0)
             {
 
                 LVHarmonicSettings.ScaleTypeE scaleType = (LVHarmonicSettings.ScaleTypeE)appSettings[LVHarmonicSettings.Setting.ScaleType].Value;
@@ -259,7 +259,7 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
                 appSettings[LVHarmonicSettings.Setting.ScaleType].Value = scaleType;
 
             }
-            else if (types[calcIndex] == 1)
+            else if (types[aiIndex] == 1)
             {
 
                 LVHarmonicSettings.ScaleTypeI scaleType = (LVHarmonicSettings.ScaleTypeI)appSettings[LVHarmonicSettings.Setting.ScaleType].Value;
