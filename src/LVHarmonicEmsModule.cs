@@ -171,7 +171,7 @@ namespace RaltaLia.LVDacEms.LVHarmonicEms
         /// </summary>
         protected IAcqDataProvider InitializeData()
         {
-            LVHarmonic harmonic = (LVHarmonic)LVApp.GetApp(typeof(LVHarmonic));
+            LVHarmonic harmonic = LVHarmonic.GetApp();
             IFactory acqFactory = harmonic.AcqFactory;
             LVBasicAcqDataProvider data = (LVBasicAcqDataProvider)acqFactory.CreateMultiInstance(typeof(LVBasicAcqDataProvider), module9063Index, null);
             data.InitDataReception(typeof(HarmonicData), module9063Index, 1);
